@@ -23,21 +23,24 @@ namespace FileMover
         /// </summary>
         public void AddIfUnique(QueueEntry newfile)
         {
-            // Check for duplicates
-            foreach (QueueEntry entry in filesinqueue)
+            lock (filesinqueue)
             {
-                if (entry.Filename == newfile.Filename)
+                // Check for duplicates
+                foreach (QueueEntry entry in filesinqueue)
                 {
-                    _logger.DebugFormat("{0}: File already in queue", Path.GetFileName(newfile.Filename));
-                    return;
+                    if (entry.Filename == newfile.Filename)
+                    {
+                        _logger.DebugFormat("{0}: File already in queue", Path.GetFileName(newfile.Filename));
+                        return;
+                    }
                 }
+
+                _logger.InfoFormat("{0}: File added to queue for execution at {1}",
+                    Path.GetFileName(newfile.Filename), newfile.ExecuteAt.ToLongTimeString());
+
+                // The file was not found in queue, add it
+                filesinqueue.Add(newfile);
             }
-
-            _logger.InfoFormat("{0}: File added to queue for execution at {1}",
-                Path.GetFileName(newfile.Filename), newfile.ExecuteAt.ToLongTimeString());
-
-            // The file was not found in queue, add it
-            filesinqueue.Add(newfile);
         }
 
         /// <summary>
@@ -46,19 +49,22 @@ namespace FileMover
         /// </summary>
         public QueueEntry Ripoff()
         {
-            foreach (QueueEntry entry in filesinqueue)
+            lock (filesinqueue)
             {
-                if (DateTime.Now >= entry.ExecuteAt)
+                foreach (QueueEntry entry in filesinqueue)
                 {
-                    // Returning right after Remove keeps the foreach from continuing over the
-                    // changed list.
-                    filesinqueue.Remove(entry);
-                    return entry;
+                    if (DateTime.Now >= entry.ExecuteAt)
+                    {
+                        // Returning right after Remove keeps the foreach from continuing over the
+                        // changed list.
+                        filesinqueue.Remove(entry);
+                        return entry;
+                    }
                 }
-            }
 
-            // no one is ready
-            return null;
+                // no one is ready
+                return null;
+            }
         }
 
 
