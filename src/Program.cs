@@ -27,6 +27,7 @@ namespace FileMover
             var queue = new Queue(logger);
             var watcher = new Watcher(queue, logger, settings);
             var mover = new Mover(logger);
+            mover.ActionBag.AddAction(new CopyFileAction());
 
             watcher.Watch(settings["DropFolder"], settings["Filter"]);
 
