@@ -53,9 +53,8 @@ namespace FileMover
             catch (Exception e)
             {
 
-                // The message already carries the file name, so it is built here rather than
-                // passed as a format argument.
-                _logger.Error(String.Format("{0}: " + e.Message, Path.GetFileName(filename)), e);
+                // The message is passed as an argument, since it may hold braces from a file name.
+                _logger.Error(String.Format("{0}: {1}", Path.GetFileName(filename), e.Message), e);
 
                 // Move failures here are only logged; the file may stay in the process folder.
                 MoveFileAndRenameIfNessecary(ref filename, folders.ErrorFolder);
