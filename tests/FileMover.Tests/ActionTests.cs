@@ -13,12 +13,12 @@ namespace FileMover.Tests
         public void OnlyTheFirstMatchingActionRuns()
         {
             var ran = new List<string>();
-            var bag = new ActionBag(LogManager.GetLogger(typeof(ActionTests)));
-            bag.AddAction(new TestAction("skip", false, (f, bag) => ran.Add("skip")));
-            bag.AddAction(new TestAction("first", true, (f, bag) => ran.Add("first")));
-            bag.AddAction(new TestAction("second", true, (f, bag) => ran.Add("second")));
+            var actions = new ActionBag(LogManager.GetLogger(typeof(ActionTests)));
+            actions.AddAction(new TestAction("skip", false, (f, bag) => ran.Add("skip")));
+            actions.AddAction(new TestAction("first", true, (f, bag) => ran.Add("first")));
+            actions.AddAction(new TestAction("second", true, (f, bag) => ran.Add("second")));
 
-            bag.ProcessFile("a.txt", new List<string>(), new NameValueCollection());
+            actions.ProcessFile("a.txt", new List<string>(), new NameValueCollection());
 
             Assert.Equal(new[] { "first" }, ran);
         }
