@@ -78,7 +78,7 @@ namespace FileMover
 
         private void FileSystemWatcher_Error(object sender, ErrorEventArgs e)
         {
-            _logger.Info("Error: " + e.ToString());
+            _logger.Error("Error: " + e.GetException().Message, e.GetException());
         }
 
         private void OnChanged(object sender, FileSystemEventArgs e)
