@@ -47,8 +47,6 @@ namespace FileMover
 
             foreach (string file in files)
             {
-                FileInfo fi = new FileInfo(file);
-
 
                 _logger.DebugFormat("{0}: File initially present", Path.GetFileName(file));
 
